@@ -92,6 +92,14 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             /// Kept here because it is read from the config file, not because it is a WMI property.
             /// </summary>
             public static readonly string AppCrash = "AppCrash";
+            /// <summary>
+            /// Name under which the last warranty transmit date is kept in the settings file.
+            /// </summary>
+            public static readonly string WarrantySettingName = "SysInfoWarranty";
+            /// <summary>
+            /// Days between two warranty requests.
+            /// </summary>
+            public static readonly int WarrantyBetweenRunDay = 30;
         }
         #endregion
 

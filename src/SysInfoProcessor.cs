@@ -22,6 +22,8 @@ using System.Collections.Concurrent;
 using Evritra.Modern.Plugins.BelreNia.DMCore;
 using Evritra.Modern.Plugins.BelreNia.DMCore.Serializers;
 using Evritra.Modern.Plugins.BelreNia.DMCore.Compressors;
+using DeviceMetricsConfiguration = Evritra.Modern.Plugins.BelreNia.DMCore.DeviceMetricsConfiguration;
+using DebugLogging = Evritra.Modern.Plugins.BelreNia.DMCore.DebugLogging;
 
 
 namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule

@@ -1,0 +1,28 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
+{
+    /// <summary>
+    /// One keyboard.
+    /// </summary>
+    [Serializable]
+    [DataContract]
+    internal sealed class KeyboardInfo
+    {
+        [DataMember(Name = "deviceid")]
+        public string DeviceID { get; set; }
+
+        [DataMember(Name = "layout")]
+        public string Layout { get; set; }
+
+        [DataMember(Name = "name")]
+        public string Name { get; set; }
+
+        [DataMember(Name = "pnpdeviceid")]
+        public string PNPDeviceID { get; set; }
+
+        [DataMember(Name = "status")]
+        public string Status { get; set; }
+    }
+}

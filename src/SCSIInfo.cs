@@ -1,0 +1,31 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
+{
+    /// <summary>
+    /// One SCSI controller.
+    /// </summary>
+    [Serializable]
+    [DataContract]
+    internal sealed class SCSIInfo
+    {
+        [DataMember(Name = "deviceid")]
+        public string DeviceID { get; set; }
+
+        [DataMember(Name = "drivername")]
+        public string DriverName { get; set; }
+
+        [DataMember(Name = "manufacturer")]
+        public string Manufacturer { get; set; }
+
+        [DataMember(Name = "name")]
+        public string Name { get; set; }
+
+        [DataMember(Name = "pnpdeviceid")]
+        public string PNPDeviceID { get; set; }
+
+        [DataMember(Name = "status")]
+        public string Status { get; set; }
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
+{
+    /// <summary>
+    /// One USB controller.
+    /// </summary>
+    [Serializable]
+    [DataContract]
+    internal sealed class USBControllerInfo
+    {
+        [DataMember(Name = "deviceid")]
+        public string DeviceID { get; set; }
+
+        [DataMember(Name = "manufacturer")]
+        public string Manufacturer { get; set; }
+
+        [DataMember(Name = "name")]
+        public string Name { get; set; }
+
+        [DataMember(Name = "status")]
+        public string Status { get; set; }
+    }
+}
