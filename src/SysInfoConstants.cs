@@ -1610,6 +1610,11 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             /// Error code for exception thrown in GetSignatureTimeStamps.
             /// </summary>
             ExceptionThrownInGetSignatureTimeStamps = 91,                      
+
+            /// <summary>
+            /// Error code for when exception is thrown in Get USB Data.
+            /// </summary>
+            ExceptionThrownInGetUSBData = 92,
         }
         #endregion        
     }

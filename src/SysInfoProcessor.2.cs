@@ -415,7 +415,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 {
                     _errorReportingAgent.LogError(80);
                     _errorReportingAgent.LogError((Int32)(WMIQueryErrorOccurred << 16) + (Int32)queryErr);
-                    Logger.Log(Logger.LogSeverity.Warning, "Video Controller Info was null from WMI");
+                    Logger.Log(Logger.LogSeverity.Warning, "Memory Controller Info was null from WMI");
                 }
                 sysData.SysMemoryController = MemoryControllers.ToArray();
             }
@@ -565,7 +565,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(36);
+                _errorReportingAgent.LogError(92);
             }
             finally
             {
@@ -594,37 +594,44 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 wmiQuerier = new WMIRootCim2QueryAgent(WMIRootCim2QueryAgent.ClassToQuery.SystemDriver);
                 wmiQuerierForDependentAntecedent = new WMIRootCim2QueryAgent(WMIRootCim2QueryAgent.ClassToQuery.SystemDriverPnpEntity);
                 wmiQuerierForPnpSignedDriver = new WMIRootCim2QueryAgent(WMIRootCim2QueryAgent.ClassToQuery.SystemPnpSignedDriver);
-                // All three queries share queryErr, so each overwrites it. The code logged for a
-                // null driver collection is whatever the last query left.
+                // Only the driver query writes queryErr, the code logged for a null driver
+                // collection; the two version lookups share lookupErr.
+                WMIRootCim2QueryAgent.ErrorCodes lookupErr = default(WMIRootCim2QueryAgent.ErrorCodes);
                 ManagementObjectCollection systemDriverCollection = wmiQuerier.GetManagementCollection(ref queryErr);
-                ManagementObjectCollection systemDriverPnPEntityCollection = wmiQuerierForDependentAntecedent.GetManagementCollection(ref queryErr);
-                ManagementObjectCollection systemPnPCollection = wmiQuerierForPnpSignedDriver.GetManagementCollection(ref queryErr);
+                ManagementObjectCollection systemDriverPnPEntityCollection = wmiQuerierForDependentAntecedent.GetManagementCollection(ref lookupErr);
+                ManagementObjectCollection systemPnPCollection = wmiQuerierForPnpSignedDriver.GetManagementCollection(ref lookupErr);
 
                 Dictionary<string, string> dependentAntecedentData = new Dictionary<string, string>();
-                // This collection and the next one are enumerated without a null check. A null
-                // result throws here, the outer catch logs 58, and SysSystemDrivers is left unset.
-                foreach (ManagementObject theDevice in systemDriverPnPEntityCollection)
+                // A null result of this query or the next one leaves its index empty: only the
+                // versions are lost, and the drivers are still listed.
+                if (systemDriverPnPEntityCollection != null)
                 {
-                    string key = ExtractWMIData(StringOf(theDevice[SysInfoConstants.SystemDriverPnpEntity.Dependent], ""));
-                    string value = ExtractWMIData(StringOf(theDevice[SysInfoConstants.SystemDriverPnpEntity.Antecedent], ""));
-                    if (!string.IsNullOrEmpty(key) && !string.IsNullOrEmpty(value))
+                    foreach (ManagementObject theDevice in systemDriverPnPEntityCollection)
                     {
-                        // If several associations name the same driver, the last one enumerated
-                        // wins.
-                        dependentAntecedentData[key] = value;
+                        string key = ExtractWMIData(StringOf(theDevice[SysInfoConstants.SystemDriverPnpEntity.Dependent], ""));
+                        string value = ExtractWMIData(StringOf(theDevice[SysInfoConstants.SystemDriverPnpEntity.Antecedent], ""));
+                        if (!string.IsNullOrEmpty(key) && !string.IsNullOrEmpty(value))
+                        {
+                            // If several associations name the same driver, the last one
+                            // enumerated wins.
+                            dependentAntecedentData[key] = value;
+                        }
                     }
                 }
 
                 Dictionary<string, string> systemPnpSignedDriverData = new Dictionary<string, string>();
-                foreach (ManagementObject theDevice in systemPnPCollection)
+                if (systemPnPCollection != null)
                 {
-                    var deviceId = StringOf(theDevice[SysInfoConstants.PnpSignedDriver.DeviceID], "");
-                    var driverVersion = StringOf(theDevice[SysInfoConstants.PnpSignedDriver.DriverVersion], "");
-                    if (!string.IsNullOrEmpty(deviceId) && !string.IsNullOrEmpty(driverVersion))
+                    foreach (ManagementObject theDevice in systemPnPCollection)
                     {
-                        // If a device ID appears more than once, the last driver version
-                        // enumerated wins.
-                        systemPnpSignedDriverData[deviceId] = driverVersion;
+                        var deviceId = StringOf(theDevice[SysInfoConstants.PnpSignedDriver.DeviceID], "");
+                        var driverVersion = StringOf(theDevice[SysInfoConstants.PnpSignedDriver.DriverVersion], "");
+                        if (!string.IsNullOrEmpty(deviceId) && !string.IsNullOrEmpty(driverVersion))
+                        {
+                            // If a device ID appears more than once, the last driver version
+                            // enumerated wins.
+                            systemPnpSignedDriverData[deviceId] = driverVersion;
+                        }
                     }
                 }
 
@@ -1918,13 +1925,13 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             Microsoft.Win32.RegistryKey rkRunKeys = null;
             try
             {
-                // This key is opened and checked only as a precondition. The Run key itself is
-                // opened from Registry.LocalMachine.
+                // The Run key is opened from this 32-bit view, the WOW6432Node key that Location
+                // names.
                 rkLocalMachine = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry32);
                 string subKeyPathRun = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Run";
                 if (rkLocalMachine != null)
                 {
-                    rkRunKeys = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(subKeyPathRun);
+                    rkRunKeys = rkLocalMachine.OpenSubKey(subKeyPathRun);
                     if (rkRunKeys != null)
                     {
                         foreach (string valueName in rkRunKeys.GetValueNames())
@@ -2129,10 +2136,10 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                     {
                         text.Append(parts[i]);
                         text.Append(" ");
-                        // The loop stops at the first part containing ".exe" (case-sensitive) or
+                        // The loop stops at the first part containing ".exe" (in any case) or
                         // at the last part. Without ".exe", every part is taken and only the file
                         // name of the whole line is returned.
-                        done = (parts[i].Contains(".exe") || i == (parts.Length - 1));
+                        done = (parts[i].IndexOf(".exe", StringComparison.OrdinalIgnoreCase) >= 0 || i == (parts.Length - 1));
                         i++;
                     } while (!done);
                     defval = Path.GetFileName(text.ToString().TrimEnd());

@@ -451,7 +451,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 {
                     errorReportingAgent.LogError(80);
                     errorReportingAgent.LogError(WMIQueryErrorOccurred << 16 | (int)wmiErrorCode);
-                    Logger.Log(Logger.LogSeverity.Error, "Video Controller Info was null from WMI");
+                    Logger.Log(Logger.LogSeverity.Error, "Memory Controller Info was null from WMI");
                 }
 
                 sysData.SysMemoryController = memoryControllerInfoList.ToArray();
@@ -677,7 +677,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + function + ", error: " + exception.Message);
-                errorReportingAgent.LogError(36);
+                errorReportingAgent.LogError(92);
             }
             finally
             {
@@ -2482,11 +2482,11 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                         sb.Append(split[i]);
                         sb.Append(" ");
                         // The loop stops at the first token containing ".exe" or at the last
-                        // token, so it always ends inside the array. The test is case-sensitive,
-                        // so a token such as APP.EXE does not stop it. Without a match, the whole
+                        // token, so it always ends inside the array. The test ignores case, so a
+                        // token such as APP.EXE stops it too. Without a match, the whole
                         // command becomes the path. For example, C:\Tools\run.bat -q becomes
                         // run.bat -q.
-                        found = split[i].Contains(".exe") || i == split.Length - 1;
+                        found = split[i].IndexOf(".exe", StringComparison.OrdinalIgnoreCase) >= 0 || i == split.Length - 1;
                         i = i + 1;
                     } while (!found);
 

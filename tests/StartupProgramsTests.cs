@@ -56,11 +56,12 @@ namespace SysInfoModule.Tests
                     new { Name = "a", Command = @"""C:\Program Files\App\app.exe"" /min", Location = @"HKLM\SOFTWARE\Microsoft\Windows\CurrentVersion\Run" },
                     new { Name = "b", Command = @"C:\Tools\run.bat -q", Location = "Startup" },
                     new { Name = "c", Command = @"C:\Windows\foo.exe", Location = "Common Startup" },
-                    new { Name = "d", Command = "", Location = "" }),
+                    new { Name = "d", Command = "", Location = "" },
+                    new { Name = "e", Command = @"C:\WINDOWS\system32\CTFMON.EXE /n", Location = "Startup" }),
                 new Dictionary<string, object> { { "counter", 7 }, { "empty", "" } });
 
-            Assert.Equal(new[] { "app.exe /min", "run.bat -q", "foo.exe", "" }, apps.Select(a => a["command"]));
-            Assert.Equal(new[] { @"HKLM\SOFTWARE\Microsoft\Windows\CurrentVersion\Run", "Startup", "unknown", "unknown" }, apps.Select(a => a["location"]));
+            Assert.Equal(new[] { "app.exe /min", "run.bat -q", "foo.exe", "", "CTFMON.EXE /n" }, apps.Select(a => a["command"]));
+            Assert.Equal(new[] { @"HKLM\SOFTWARE\Microsoft\Windows\CurrentVersion\Run", "Startup", "unknown", "unknown", "Startup" }, apps.Select(a => a["location"]));
         }
     }
 }
