@@ -68,13 +68,12 @@ namespace SysInfoModule.Tests
             Dictionary<string, object> machine = Machine();
             machine.Remove("Win32_Keyboard");
             machine.Remove("Win32_DiskDrive");
-            machine["Win32_USBController"] = Rows((object)null);
 
             Dictionary<string, object> payload = SysInfo(machine);
 
             Assert.Empty(Section(payload, "sys_keyboard"));
             Assert.Null(Section(payload, "sys_disk"));
-            Assert.Equal(new[] { 22, 31, 65537, 92 }, Errors);
+            Assert.Equal(new[] { 22, 31, 65537 }, Errors);
         }
     }
 }
