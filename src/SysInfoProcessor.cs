@@ -79,7 +79,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
 
                 // Get Configuration
                 DeviceMetricsConfiguration.CustomSetting sysInfoSetting =
-                    DeviceMetricsConfiguration.DeviceMetricsSystemConfigAgent.Instance.GetCustomSetting("ReportSystemInfoMetrics");
+                    DeviceMetricsConfiguration.DeviceMetricsSystemConfigAgent.Instance.GetCustomSetting(SysInfoConstants.ConfigFile.CustomSettingName);
                 if (sysInfoSetting != null)
                 {
                     // A result of 0 means this item is enabled. Any other value skips both reports
@@ -112,7 +112,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 {
                     Logger.Log(Logger.LogSeverity.Info, "ReportSystemInfoMetrics not found");
                     // Not an error
-                    errorReportingAgent.LogError(1);
+                    errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.NotFoundInConfigFile);
                 }
 
                 debugLoggingAgent.LogDebug(DebugLogging.DebugLoggingAgent.Level.Debug, "SysInfoExit");
@@ -120,7 +120,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception Occurred in " + functionName + ", error: " + exception.Message);
-                errorReportingAgent.LogError(3);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetDeviceMetricsData);
 
             }
 
@@ -191,7 +191,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                     }
                     else
                     {
-                        errorReportingAgent.LogError(12);
+                        errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.GetSystemInformationReturnedNull);
                     }
                 }
 
@@ -199,7 +199,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + functionName + ", error: " + exception.Message);
-                errorReportingAgent.LogError(5);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInReportSysInfoMetrics);
             }
             LogMethodExit(functionName);
         }
@@ -256,7 +256,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + functionName + ", error: " + exception.Message);
-                errorReportingAgent.LogError(2);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInProcessSysInfo);
             }
             // Logs the exit directly at Info instead of through LogMethodExit.
             Logger.Log(Logger.LogSeverity.Info, "Exited {0}", functionName);
@@ -330,7 +330,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    errorReportingAgent.LogError(45);
+                    errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ProcessInfoWasNullFromWMI);
                     // Packs two codes into one value: WMIQueryErrorOccurred in the upper 16 bits
                     // and the WMI agent's error code in the lower 16. The shift binds tighter than
                     // |, so with WMIQueryErrorOccurred = 1 and an agent code of 3 the logged value
@@ -348,7 +348,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + function + ", error: " + exception.Message);
-                errorReportingAgent.LogError(46);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetProcessData);
             }
             finally
             {
@@ -397,7 +397,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    errorReportingAgent.LogError(60);
+                    errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.VideoControllerInfoWasNullFromWMI);
                     errorReportingAgent.LogError(WMIQueryErrorOccurred << 16 | (int)wmiErrorCode);
                     Logger.Log(Logger.LogSeverity.Error, "Video Controller Info was null from WMI");
                 }
@@ -407,7 +407,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + function + ", error: " + exception.Message);
-                errorReportingAgent.LogError(61);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetVideoData);
             }
             finally
             {
@@ -449,7 +449,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    errorReportingAgent.LogError(80);
+                    errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.MemoryInfoWasNullFromWmiRequest);
                     errorReportingAgent.LogError(WMIQueryErrorOccurred << 16 | (int)wmiErrorCode);
                     Logger.Log(Logger.LogSeverity.Error, "Memory Controller Info was null from WMI");
                 }
@@ -459,7 +459,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + function + ", error: " + exception.Message);
-                errorReportingAgent.LogError(81);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetMemoryFromWmi);
             }
             finally
             {
@@ -540,7 +540,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + functionName + ", error: " + exception.Message);
-                errorReportingAgent.LogError(79);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetRemainingWarrantyData);
             }
             LogMethodExit(functionName, true);
         }
@@ -611,7 +611,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                     }
                     else
                     {
-                        errorReportingAgent.LogError(77);
+                        errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.WarrantyInfoWasNullFromHttpRequest);
                         Logger.Log(Logger.LogSeverity.Error, "Warranty Info was null from HTTP request");
                     }
 
@@ -619,12 +619,12 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 catch (Exception ex)
                 {
                     Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + functionName + ", error: " + ex.Message);
-                    errorReportingAgent.LogError(78);
+                    errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetDataFromWarrantyServer);
                 }
             }
             else
             {
-                errorReportingAgent.LogError(77);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.WarrantyInfoWasNullFromHttpRequest);
                 Logger.Log(Logger.LogSeverity.Error, "Could not get warranty info, serial number is null.");
             }
             LogMethodExit(functionName, true);
@@ -667,7 +667,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    errorReportingAgent.LogError(59);
+                    errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.USBControllerInfoWasNullFromWMI);
                     errorReportingAgent.LogError(WMIQueryErrorOccurred << 16 | (int)wmiErrorCode);
                     Logger.Log(Logger.LogSeverity.Error, "USB Controller Info was null from WMI");
                 }
@@ -677,7 +677,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + function + ", error: " + exception.Message);
-                errorReportingAgent.LogError(92);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetUSBData);
             }
             finally
             {
@@ -838,7 +838,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    errorReportingAgent.LogError(57);
+                    errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.SystemDriverInfoWasNullFromWMI);
                     errorReportingAgent.LogError(WMIQueryErrorOccurred << 16 | (int)wmiErrorCode);
                     Logger.Log(Logger.LogSeverity.Error, "System Driver Info was null from WMI");
                 }
@@ -851,7 +851,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + function + ", error: " + exception.Message);
-                errorReportingAgent.LogError(58);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetSystemDriverData);
             }
             finally
             {
@@ -936,7 +936,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    errorReportingAgent.LogError(55);
+                    errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.SoundDevicesInfoWasNullFromWMI);
                     errorReportingAgent.LogError(WMIQueryErrorOccurred << 16 | (int)wmiErrorCode);
                     Logger.Log(Logger.LogSeverity.Error, "Sound Devices Info was null from WMI");
                 }
@@ -946,7 +946,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + function + ", error: " + exception.Message);
-                errorReportingAgent.LogError(56);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetSoundData);
             }
             finally
             {
@@ -991,7 +991,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    errorReportingAgent.LogError(52);
+                    errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ServiceInfoWasNullFromWMI);
                     errorReportingAgent.LogError(WMIQueryErrorOccurred << 16 | (int)wmiErrorCode);
                     Logger.Log(Logger.LogSeverity.Error, "Service Info was null from WMI");
                 }
@@ -1001,7 +1001,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + function + ", error: " + exception.Message);
-                errorReportingAgent.LogError(51);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetServiceData);
             }
             finally
             {
@@ -1044,7 +1044,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    errorReportingAgent.LogError(53);
+                    errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.SerialPortInfoWasNullFromWMI);
                     errorReportingAgent.LogError(WMIQueryErrorOccurred << 16 | (int)wmiErrorCode);
                     Logger.Log(Logger.LogSeverity.Error, "Serial Port Info was null from WMI");
                 }
@@ -1054,7 +1054,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + function + ", error: " + exception.Message);
-                errorReportingAgent.LogError(54);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetSerialData);
             }
             finally
             {
@@ -1101,7 +1101,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    errorReportingAgent.LogError(47);
+                    errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ProcessorInfoWasNullFromWMI);
                     errorReportingAgent.LogError(WMIQueryErrorOccurred << 16 | (int)wmiErrorCode);
                     // A null processor collection still assigns an empty SysProcessors array
                     // below, so consumers see an empty array, not a missing property.
@@ -1113,7 +1113,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + function + ", error: " + exception.Message);
-                errorReportingAgent.LogError(48);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetProcessorData);
             }
             finally
             {
@@ -1158,7 +1158,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    errorReportingAgent.LogError(49);
+                    errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.SCSIInfoWasNullFromWMI);
                     errorReportingAgent.LogError(WMIQueryErrorOccurred << 16 | (int)wmiErrorCode);
                     Logger.Log(Logger.LogSeverity.Error, "SCSI Info was null from WMI");
                 }
@@ -1168,7 +1168,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + function + ", error: " + exception.Message);
-                errorReportingAgent.LogError(50);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetSCSIData);
             }
             finally
             {
@@ -1216,7 +1216,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    errorReportingAgent.LogError(44);
+                    errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.PointingDeviceInfoWasNullFromWMI);
                     errorReportingAgent.LogError(WMIQueryErrorOccurred << 16 | (int)wmiErrorCode);
                     Logger.Log(Logger.LogSeverity.Error, "Pointing Device Info was null from WMI");
                 }
@@ -1226,7 +1226,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + function + ", error: " + exception.Message);
-                errorReportingAgent.LogError(43);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetPointingDeviceData);
             }
             finally
             {
@@ -1283,7 +1283,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    errorReportingAgent.LogError(16);
+                    errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.BIOSInfoWasNullFromWMI);
                     errorReportingAgent.LogError(WMIQueryErrorOccurred << 16 | (int)wmiErrorCode);
                     Logger.Log(Logger.LogSeverity.Error, "BIOS Info was null from WMI");
                 }
@@ -1295,7 +1295,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + function + ", error: " + exception.Message);
-                errorReportingAgent.LogError(13);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetBIOSData);
             }
             finally
             {
@@ -1349,7 +1349,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    errorReportingAgent.LogError(17);
+                    errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.CodecInfoWasNullFromWMI);
                     errorReportingAgent.LogError(WMIQueryErrorOccurred << 16 | (int)wmiErrorCode);
                     Logger.Log(Logger.LogSeverity.Error, "Codec Info was null from WMI");
                 }
@@ -1359,7 +1359,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + function + ", error: " + exception.Message);
-                errorReportingAgent.LogError(18);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetCodecData);
             }
             finally
             {
@@ -1407,7 +1407,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    errorReportingAgent.LogError(24);
+                    errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.DMAInfoWasNullFromWMI);
                     errorReportingAgent.LogError(WMIQueryErrorOccurred << 16 | (int)wmiErrorCode);
                     Logger.Log(Logger.LogSeverity.Error, "DMA Info was null from WMI");
                 }
@@ -1417,7 +1417,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + function + ", error: " + exception.Message);
-                errorReportingAgent.LogError(23);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetDMAData);
             }
             finally
             {
@@ -1460,7 +1460,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    errorReportingAgent.LogError(19);
+                    errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ComputerSystemInfoWasNullFromWMI);
                     errorReportingAgent.LogError(WMIQueryErrorOccurred << 16 | (int)wmiErrorCode);
                     Logger.Log(Logger.LogSeverity.Error, "Computer Info was null from WMI");
                 }
@@ -1470,7 +1470,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + function + ", error: " + exception.Message);
-                errorReportingAgent.LogError(20);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetSystemData);
             }
             finally
             {
@@ -1514,7 +1514,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    errorReportingAgent.LogError(27);
+                    errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.IDEInfoWasNullFromWMI);
                     errorReportingAgent.LogError(WMIQueryErrorOccurred << 16 | (int)wmiErrorCode);
                     Logger.Log(Logger.LogSeverity.Error, "IDE Info was null from WMI");
                 }
@@ -1524,7 +1524,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + function + ", error: " + exception.Message);
-                errorReportingAgent.LogError(28);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetIDEData);
             }
             finally
             {
@@ -1572,7 +1572,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                                 // If not, we set value to 2 (Unknown) in case the consumer expect a string value.
                                 enclosureInformation.ChassisTypes = "2";
                                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + function + ", error: " + exception.Message);
-                                errorReportingAgent.LogError(82);
+                                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetChassisType);
                             }
                             enclosureInfoList.Add(enclosureInformation);
                         }
@@ -1582,7 +1582,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    errorReportingAgent.LogError(25);
+                    errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.SystemEnclosureInfoWasNullFromWMI);
                     errorReportingAgent.LogError(WMIQueryErrorOccurred << 16 | (int)wmiErrorCode);
                     Logger.Log(Logger.LogSeverity.Error, "Enclosure Info was null from WMI");
                 }
@@ -1594,7 +1594,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + function + ", error: " + exception.Message);
-                errorReportingAgent.LogError(26);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetEnclosureData);
             }
             finally
             {
@@ -1642,7 +1642,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    errorReportingAgent.LogError(29);
+                    errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.IRQInfoWasNullFromWMI);
                     errorReportingAgent.LogError(WMIQueryErrorOccurred << 16 | (int)wmiErrorCode);
                     Logger.Log(Logger.LogSeverity.Error, "IRQ Info was null from WMI");
                 }
@@ -1652,7 +1652,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + function + ", error: " + exception.Message);
-                errorReportingAgent.LogError(30);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetIRQData);
             }
             finally
             {
@@ -1679,7 +1679,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + function + ", error: " + exception.Message);
-                errorReportingAgent.LogError(22);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetDiskData);
             }
             LogMethodExit(function,true);
         }
@@ -1718,7 +1718,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    errorReportingAgent.LogError(31);
+                    errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.KeyboardInfoWasNullFromWMI);
                     errorReportingAgent.LogError(WMIQueryErrorOccurred << 16 | (int)wmiErrorCode);
                     Logger.Log(Logger.LogSeverity.Error, "Keyboard Info was null from WMI");
                 }
@@ -1728,7 +1728,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + function + ", error: " + exception.Message);
-                errorReportingAgent.LogError(32);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetKeyboardData);
             }
             finally
             {
@@ -1774,7 +1774,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    errorReportingAgent.LogError(33);
+                    errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.NetworkInfoWasNullFromWMI);
                     errorReportingAgent.LogError(WMIQueryErrorOccurred << 16 | (int)wmiErrorCode);
                     Logger.Log(Logger.LogSeverity.Error, "NetworkAdapter Info was null from WMI");
                 }
@@ -1784,7 +1784,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + function + ", error: " + exception.Message);
-                errorReportingAgent.LogError(34);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetNetworkAdatperData);
             }
             finally
             {
@@ -1831,7 +1831,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    errorReportingAgent.LogError(35);
+                    errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.OSInfoWasNullFromWMI);
                     errorReportingAgent.LogError(WMIQueryErrorOccurred << 16 | (int)wmiErrorCode);
                     Logger.Log(Logger.LogSeverity.Error, "OS Info was null from WMI");
                 }
@@ -1841,7 +1841,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + function + ", error: " + exception.Message);
-                errorReportingAgent.LogError(36);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetOSData);
             }
             finally
             {
@@ -1886,7 +1886,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    errorReportingAgent.LogError(38);
+                    errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.OpticalDeviceInfoWasNullFromWMI);
                     errorReportingAgent.LogError(WMIQueryErrorOccurred << 16 | (int)wmiErrorCode);
                     Logger.Log(Logger.LogSeverity.Error, "OpticalDevice Info was null from WMI");
                 }
@@ -1896,7 +1896,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + function + ", error: " + exception.Message);
-                errorReportingAgent.LogError(37);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetOpticalDeviceData);
             }
             finally
             {
@@ -1953,7 +1953,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    errorReportingAgent.LogError(40);
+                    errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.PNPInfoWasNullFromWMI);
                     errorReportingAgent.LogError(WMIQueryErrorOccurred << 16 | (int)wmiErrorCode);
                     Logger.Log(Logger.LogSeverity.Error, "PNP Info was null from WMI");
                 }
@@ -1963,7 +1963,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + function + ", error: " + exception.Message);
-                errorReportingAgent.LogError(39);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownIGetPlugAndPlayDeviceDataa);
             }
             finally
             {
@@ -2006,7 +2006,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    errorReportingAgent.LogError(41);
+                    errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ParallelPortInfoWasNullFromWMI);
                     errorReportingAgent.LogError(WMIQueryErrorOccurred << 16 | (int)wmiErrorCode);
                     Logger.Log(Logger.LogSeverity.Error, "Parallel Port Info was null from WMI");
                 }
@@ -2016,7 +2016,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + function + ", error: " + exception.Message);
-                errorReportingAgent.LogError(42);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetParallelPortData);
             }
             finally
             {
@@ -2075,7 +2075,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + functionName + ", error: " + exception.Message);
-                errorReportingAgent.LogError(69);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInReportStartupApps);
             }
             LogMethodExit(functionName);
         }
@@ -2115,7 +2115,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + functionName + ", error: " + exception.Message);
-                errorReportingAgent.LogError(6);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetStartupPrograms);
             }
             LogMethodExit(functionName);
             return startupPrograms;
@@ -2160,7 +2160,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                         catch (Exception exception)
                         {
                             Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + functionName + ", error: " + exception.Message);
-                            errorReportingAgent.LogError(72);
+                            errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThownInGetStartupProgramsFromWMIForEachLoop);
                         }
                     }
                 }
@@ -2169,7 +2169,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                     // A null collection logs both the plain code 71 and the packed WMI code, the
                     // same pattern as the other collectors. The startup list then carries registry
                     // entries only.
-                    errorReportingAgent.LogError(71);
+                    errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.StartupAppInfoWasNullFromWMI);
                     errorReportingAgent.LogError(WMIQueryErrorOccurred << 16 | (int)wmiErrorCode);
                     Logger.Log(Logger.LogSeverity.Error, "Startup Apps Info was null from WMI");
                 }
@@ -2178,7 +2178,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + functionName + ", error: " + exception.Message);
-                errorReportingAgent.LogError(70);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThownInGetStartupProgramsFromWMI);
             }
             finally
             {
@@ -2258,7 +2258,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + functionName + ", error: " + exception.Message);
-                errorReportingAgent.LogError(7);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetStartupProgramsFromLocalMachine);
             }
             finally
             {
@@ -2325,7 +2325,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 catch (Exception exception)
                 {
                     Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + functionName + ", error: " + exception.Message);
-                    errorReportingAgent.LogError(14);
+                    errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetStartupProgramsFromCurrentUser);
                 }
                 finally
                 {
@@ -2446,7 +2446,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception exception)
             {
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + location + ", error: " + exception.Message);
-                errorReportingAgent.LogError(73);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetLocation);
             }
 
             return retVal;
@@ -2526,7 +2526,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 // dropped.
                 returnVal = keyval;
                 Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + function + ", error: " + exception.Message);
-                errorReportingAgent.LogError(15);
+                errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetCommand);
             }
             LogMethodExit(function, false);
             return returnVal;
