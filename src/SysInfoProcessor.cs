@@ -269,7 +269,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
         /// <param name="sysData">system data object</param>
         private void GetProcessData(ref SystemData sysData)
         {
-            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = new WMIRootCim2QueryAgent.ErrorCodes();
+            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = WMIRootCim2QueryAgent.ErrorCodes.NoError;
             string function = MethodBase.GetCurrentMethod().Name;
             LogMethodEntry(function, true);
             WMIRootCim2QueryAgent wmiAgent = null;
@@ -284,10 +284,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                     {
                         if (result != null)
                         {
-                            // The process name is read with the PointingDevice.Name constant. This
-                            // works only while that constant holds the same property name as
-                            // Win32_Process uses.
-                            string processName = StringOf(result[SysInfoConstants.PointingDevice.Name]);
+                            string processName = StringOf(result[SysInfoConstants.Process.Name]);
                             if (!string.IsNullOrEmpty(processName))
                             {
                                 // Processes are grouped by exact, case-sensitive name. Each name
@@ -301,7 +298,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                                     oldItem = new ProcessInfo();
 
                                     oldItem.Name = processName;
-                                    oldItem.Count = 1.ToString();
+                                    oldItem.Count = "1";
 
                                     sysProcessList.Add(oldItem);
                                 }
@@ -366,7 +363,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
         /// <param name="sysData">system data object</param>
         private void GetVideoData(ref SystemData sysData)
         {
-            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = new WMIRootCim2QueryAgent.ErrorCodes();
+            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = WMIRootCim2QueryAgent.ErrorCodes.NoError;
             string function = MethodBase.GetCurrentMethod().Name;
             LogMethodEntry(function, true);
             WMIRootCim2QueryAgent wmiAgent = null;
@@ -423,7 +420,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
         /// <param name="sysData">system data object</param>
         private void GetMemoryData(ref SystemData sysData)
         {
-            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = new WMIRootCim2QueryAgent.ErrorCodes();
+            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = WMIRootCim2QueryAgent.ErrorCodes.NoError;
             string function = MethodBase.GetCurrentMethod().Name;
             LogMethodEntry(function, true);
             WMIRootCim2QueryAgent wmiAgent = null;
@@ -438,11 +435,11 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                     {
                         if (result != null)
                         {
-                            MemoryControllerInfo videoControllerInformation = new MemoryControllerInfo();
-                            videoControllerInformation.BankLabel = StringOf(result[SysInfoConstants.MemoryController.BankLabel]);
-                            videoControllerInformation.Manufacturer = StringOf(result[SysInfoConstants.MemoryController.Manufacturer]);
-                            videoControllerInformation.Size = StringOf(result[SysInfoConstants.MemoryController.Size]);
-                            memoryControllerInfoList.Add(videoControllerInformation);
+                            MemoryControllerInfo memoryControllerInformation = new MemoryControllerInfo();
+                            memoryControllerInformation.BankLabel = StringOf(result[SysInfoConstants.MemoryController.BankLabel]);
+                            memoryControllerInformation.Manufacturer = StringOf(result[SysInfoConstants.MemoryController.Manufacturer]);
+                            memoryControllerInformation.Size = StringOf(result[SysInfoConstants.MemoryController.Size]);
+                            memoryControllerInfoList.Add(memoryControllerInformation);
                         }
                         Thread.Sleep(1);
                     }
@@ -638,7 +635,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
         /// <param name="sysData">system data object</param>
         private void GetUSBData(ref SystemData sysData)
         {
-            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = new WMIRootCim2QueryAgent.ErrorCodes();
+            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = WMIRootCim2QueryAgent.ErrorCodes.NoError;
             string function = MethodBase.GetCurrentMethod().Name;
             LogMethodEntry(function,true);
             WMIRootCim2QueryAgent wmiAgent = null;
@@ -693,7 +690,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
         /// <param name="sysData">system data object</param>
         private void GetSystemDriversData(ref SystemData sysData)
         {
-            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = new WMIRootCim2QueryAgent.ErrorCodes();
+            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = WMIRootCim2QueryAgent.ErrorCodes.NoError;
             string function = MethodBase.GetCurrentMethod().Name;
             LogMethodEntry(function,true);
 
@@ -905,7 +902,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
         /// <param name="sysData">system data object</param>
         private void GetSoundData(ref SystemData sysData)
         {
-            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = new WMIRootCim2QueryAgent.ErrorCodes();
+            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = WMIRootCim2QueryAgent.ErrorCodes.NoError;
             string function = MethodBase.GetCurrentMethod().Name;
             LogMethodEntry(function,true);
             WMIRootCim2QueryAgent wmiAgent = null;
@@ -962,7 +959,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
         /// <param name="sysData">system data object</param>
         private void GetServiceData(ref SystemData sysData)
         {
-            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = new WMIRootCim2QueryAgent.ErrorCodes();
+            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = WMIRootCim2QueryAgent.ErrorCodes.NoError;
             string function = MethodBase.GetCurrentMethod().Name;
             LogMethodEntry(function,true);
             WMIRootCim2QueryAgent wmiAgent = null;
@@ -1017,7 +1014,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
         /// <param name="sysData"></param>
         private void GetSerialData(ref SystemData sysData)
         {
-            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = new WMIRootCim2QueryAgent.ErrorCodes();
+            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = WMIRootCim2QueryAgent.ErrorCodes.NoError;
             string function = MethodBase.GetCurrentMethod().Name;
             LogMethodEntry(function,true);
             WMIRootCim2QueryAgent wmiAgent = null;
@@ -1070,7 +1067,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
         /// <param name="sysData"></param>
         private void GetProcessorData(ref SystemData sysData)
         {
-            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = new WMIRootCim2QueryAgent.ErrorCodes();
+            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = WMIRootCim2QueryAgent.ErrorCodes.NoError;
             string function = MethodBase.GetCurrentMethod().Name;
             LogMethodEntry(function,true);
             WMIRootCim2QueryAgent wmiAgent = null;
@@ -1129,7 +1126,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
         /// <param name="sysData"></param>
         private void GetSCSIData(ref SystemData sysData)
         {
-            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = new WMIRootCim2QueryAgent.ErrorCodes();
+            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = WMIRootCim2QueryAgent.ErrorCodes.NoError;
             string function = MethodBase.GetCurrentMethod().Name;
             LogMethodEntry(function,true);
             WMIRootCim2QueryAgent wmiAgent = null;
@@ -1185,7 +1182,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
         /// <param name="sysData"></param>
         private void GetPointingDeviceData(ref SystemData sysData)
         {
-            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = new WMIRootCim2QueryAgent.ErrorCodes();
+            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = WMIRootCim2QueryAgent.ErrorCodes.NoError;
             string function = MethodBase.GetCurrentMethod().Name;
             LogMethodEntry(function,true);
             WMIRootCim2QueryAgent wmiAgent = null;
@@ -1242,7 +1239,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
         /// <param name="sysData">System Data.</param>
         private void GetBIOSData(ref SystemData sysData)
         {
-            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = new WMIRootCim2QueryAgent.ErrorCodes();
+            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = WMIRootCim2QueryAgent.ErrorCodes.NoError;
             string function = MethodBase.GetCurrentMethod().Name;
             LogMethodEntry(function,true);
             WMIRootCim2QueryAgent wmiAgent = null;
@@ -1311,7 +1308,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
         /// <param name="sysData"></param>
         private void GetCodecData(ref SystemData sysData)
         {
-            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = new WMIRootCim2QueryAgent.ErrorCodes();
+            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = WMIRootCim2QueryAgent.ErrorCodes.NoError;
             string function = MethodBase.GetCurrentMethod().Name;
             LogMethodEntry(function,true);
             WMIRootCim2QueryAgent wmiAgent = null;
@@ -1375,7 +1372,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
         /// <param name="sysData"></param>
         private void GetDMAData(ref SystemData sysData)
         {
-            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = new WMIRootCim2QueryAgent.ErrorCodes();
+            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = WMIRootCim2QueryAgent.ErrorCodes.NoError;
             string function = MethodBase.GetCurrentMethod().Name;
             LogMethodEntry(function,true);
             WMIRootCim2QueryAgent wmiAgent = null;
@@ -1433,7 +1430,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
         /// <param name="sysData"></param>
         private void GetSystemData(ref SystemData sysData)
         {
-            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = new WMIRootCim2QueryAgent.ErrorCodes();
+            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = WMIRootCim2QueryAgent.ErrorCodes.NoError;
             string function = MethodBase.GetCurrentMethod().Name;
             LogMethodEntry(function,true);
             WMIRootCim2QueryAgent wmiAgent = null;
@@ -1486,7 +1483,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
         /// <param name="sysData">system data object</param>
         private void GetIDEData(ref SystemData sysData)
         {
-            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = new WMIRootCim2QueryAgent.ErrorCodes();
+            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = WMIRootCim2QueryAgent.ErrorCodes.NoError;
             string function = MethodBase.GetCurrentMethod().Name;
             LogMethodEntry(function,true);
             WMIRootCim2QueryAgent wmiAgent = null;
@@ -1540,7 +1537,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
         /// <param name="sysData"></param>
         private void GetEnclosureData(ref SystemData sysData)
         {
-            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = new WMIRootCim2QueryAgent.ErrorCodes();
+            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = WMIRootCim2QueryAgent.ErrorCodes.NoError;
             string function = MethodBase.GetCurrentMethod().Name;
             LogMethodEntry(function,true);
             WMIRootCim2QueryAgent wmiAgent = null;
@@ -1610,7 +1607,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
         /// <param name="sysData"></param>
         private void GetIRQData(ref SystemData sysData)
         {
-            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = new WMIRootCim2QueryAgent.ErrorCodes();
+            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = WMIRootCim2QueryAgent.ErrorCodes.NoError;
             string function = MethodBase.GetCurrentMethod().Name;
             LogMethodEntry(function,true);
             WMIRootCim2QueryAgent wmiAgent = null;
@@ -1690,7 +1687,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
         /// <param name="sysData"></param>
         private void GetKeyboardData(ref SystemData sysData)
         {
-            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = new WMIRootCim2QueryAgent.ErrorCodes();
+            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = WMIRootCim2QueryAgent.ErrorCodes.NoError;
             string function = MethodBase.GetCurrentMethod().Name;
             LogMethodEntry(function,true);
             WMIRootCim2QueryAgent wmiAgent = null;
@@ -1744,7 +1741,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
         /// <param name="sysData"></param>
         private void GetNetworkAdapterData(ref SystemData sysData)
         {
-            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = new WMIRootCim2QueryAgent.ErrorCodes();
+            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = WMIRootCim2QueryAgent.ErrorCodes.NoError;
             string function = MethodBase.GetCurrentMethod().Name;
             LogMethodEntry(function,true);
             WMIRootCim2QueryAgent wmiAgent = null;
@@ -1800,7 +1797,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
         /// <param name="sysData">system data object</param>
         private void GetOSData(ref SystemData sysData)
         {
-            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = new WMIRootCim2QueryAgent.ErrorCodes();
+            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = WMIRootCim2QueryAgent.ErrorCodes.NoError;
             string function = MethodBase.GetCurrentMethod().Name;
             LogMethodEntry(function,true);
             WMIRootCim2QueryAgent wmiAgent = null;
@@ -1857,7 +1854,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
         /// <param name="sysData"></param>
         private void GetOpticalDeviceData(ref SystemData sysData)
         {
-            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = new WMIRootCim2QueryAgent.ErrorCodes();
+            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = WMIRootCim2QueryAgent.ErrorCodes.NoError;
             string function = MethodBase.GetCurrentMethod().Name;
             LogMethodEntry(function,true);
             WMIRootCim2QueryAgent wmiAgent = null;
@@ -1912,7 +1909,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
         /// <param name="sysData">system data object</param>
         private void GetPlugAndPlayDeviceData(ref SystemData sysData)
         {
-            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = new WMIRootCim2QueryAgent.ErrorCodes();
+            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = WMIRootCim2QueryAgent.ErrorCodes.NoError;
             string function = MethodBase.GetCurrentMethod().Name;
             LogMethodEntry(function,true);
             WMIRootCim2QueryAgent wmiAgent = null;
@@ -1979,7 +1976,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
         /// <param name="sysData"></param>
         private void GetParallelPortData(ref SystemData sysData)
         {
-            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = new WMIRootCim2QueryAgent.ErrorCodes();
+            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = WMIRootCim2QueryAgent.ErrorCodes.NoError;
             string function = MethodBase.GetCurrentMethod().Name;
             LogMethodEntry(function,true);
             WMIRootCim2QueryAgent wmiAgent = null;
@@ -2127,7 +2124,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
         /// <param name="startupApps">startupApps list</param>
         private void GetStartupProgramsFromWMI(ref List<SysInfoStartUpProgram> startupApps)
         {
-            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = new WMIRootCim2QueryAgent.ErrorCodes();
+            WMIRootCim2QueryAgent.ErrorCodes wmiErrorCode = WMIRootCim2QueryAgent.ErrorCodes.NoError;
             string functionName = MethodBase.GetCurrentMethod().Name;
             LogMethodEntry(functionName, false);
             WMIRootCim2QueryAgent wmiAgent = null;
@@ -2223,10 +2220,10 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 // view resolves to the WOW6432Node branch, which is the path written into Location
                 // below. Only the Run key is read; RunOnce and RunOnceEx are not.
                 localMachine = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
-                String s1 = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Run";
+                String subKeyPathRun = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Run";
                 if (localMachine != null)
                 {
-                    localMachineSubKey = localMachine.OpenSubKey(s1);
+                    localMachineSubKey = localMachine.OpenSubKey(subKeyPathRun);
 
                     if (localMachineSubKey != null)
                     {
@@ -2421,7 +2418,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
         {
             // Anything not recognized below stays "unknown".
             string retVal = "unknown";
-            string location = MethodBase.GetCurrentMethod().Name;
+            string functionName = MethodBase.GetCurrentMethod().Name;
             try
             {
                 if (!string.IsNullOrEmpty(keyval))
@@ -2445,7 +2442,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             }
             catch (Exception exception)
             {
-                Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + location + ", error: " + exception.Message);
+                Logger.Log(Logger.LogSeverity.Error, "Exception occurred in " + functionName + ", error: " + exception.Message);
                 errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetLocation);
             }
 
