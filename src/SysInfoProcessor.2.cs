@@ -77,14 +77,14 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 else
                 {
                     Logger.Log(Logger.LogSeverity.Info, SysInfoConstants.ConfigFile.CustomSettingName + " not found");
-                    this._errorReportingAgent.LogError(1);
+                    this._errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.NotFoundInConfigFile);
                 }
 
             }
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in SysInfoProcessor:{0}", methodName);
-                this._errorReportingAgent.LogError(89);
+                this._errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInSetLastTransmitDate);
             }
         }
 
@@ -129,14 +129,14 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 else
                 {
                     Logger.Log(Logger.LogSeverity.Info, SysInfoConstants.ConfigFile.CustomSettingName + " not found");
-                    this._errorReportingAgent.LogError(1);
+                    this._errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.NotFoundInConfigFile);
                 }
                 _debuggingAgent.LogDebug(DebugLoggingAgent.Level.Detail, "SysInfoExit");
             }
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                this._errorReportingAgent.LogError(3);
+                this._errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetDeviceMetricsData);
             }
             LogMethodExit(methodName);
             return metricData;
@@ -193,14 +193,14 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                     }
                     else
                     {
-                        _errorReportingAgent.LogError(12);
+                        _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.GetSystemInformationReturnedNull);
                     }
                 }
             }
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(5);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInReportSysInfoMetrics);
             }
             LogMethodExit(methodName);
         }
@@ -248,7 +248,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(2);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInProcessSysInfo);
             }
             Logger.Log(Logger.LogSeverity.Info, "Exited {0}", methodName);
             return sysData;
@@ -276,7 +276,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                         if (theDevice != null)
                         {
                             // Entries with a missing or whitespace-only name are skipped.
-                            var processName = StringOf(theDevice[SysInfoConstants.PointingDevice.Name], "");
+                            var processName = StringOf(theDevice[SysInfoConstants.Process.Name], "");
                             if (!string.IsNullOrEmpty(processName))
                             {
                                 // Name matching uses string.Equals, which is ordinal and
@@ -310,10 +310,10 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 {
                     // Two errors are logged: the per-class code, then the WMI error code packed
                     // with the flag.
-                    _errorReportingAgent.LogError(45);
+                    _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ProcessInfoWasNullFromWMI);
                     // The flag sits in the upper 16 bits and the WMI error code in the lower 16.
                     // For example, queryErr 3 gives (1 << 16) + 3 = 65539 (0x10003).
-                    _errorReportingAgent.LogError((Int32)(WMIQueryErrorOccurred << 16) + (Int32)queryErr);
+                    _errorReportingAgent.LogError((WMIQueryErrorOccurred << 16) + (Int32)queryErr);
                     Logger.Log(Logger.LogSeverity.Warning, "Process Info was null from WMI");
                 }
                 // When the query returns null, this still stores an empty array, so the field is
@@ -323,7 +323,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(46);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetProcessData);
             }
             finally
             {
@@ -367,8 +367,8 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    _errorReportingAgent.LogError(60);
-                    _errorReportingAgent.LogError((Int32)(WMIQueryErrorOccurred << 16) + (Int32)queryErr);
+                    _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.VideoControllerInfoWasNullFromWMI);
+                    _errorReportingAgent.LogError((WMIQueryErrorOccurred << 16) + (Int32)queryErr);
                     Logger.Log(Logger.LogSeverity.Warning, "Video Controller Info was null from WMI");
                 }
                 sysData.SysVideoController = VideoControllers.ToArray();
@@ -376,7 +376,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(61);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetVideoData);
             }
             finally
             {
@@ -413,8 +413,8 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    _errorReportingAgent.LogError(80);
-                    _errorReportingAgent.LogError((Int32)(WMIQueryErrorOccurred << 16) + (Int32)queryErr);
+                    _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.MemoryInfoWasNullFromWmiRequest);
+                    _errorReportingAgent.LogError((WMIQueryErrorOccurred << 16) + (Int32)queryErr);
                     Logger.Log(Logger.LogSeverity.Warning, "Memory Controller Info was null from WMI");
                 }
                 sysData.SysMemoryController = MemoryControllers.ToArray();
@@ -422,7 +422,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(81);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetMemoryFromWmi);
             }
             finally
             {
@@ -457,7 +457,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(79);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetRemainingWarrantyData);
             }
             LogMethodExit(methodName, true);
         }
@@ -509,19 +509,19 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                     }
                     else
                     {
-                        _errorReportingAgent.LogError(77);
+                        _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.WarrantyInfoWasNullFromHttpRequest);
                         Logger.Log(Logger.LogSeverity.Warning, "Warranty Info was null from HTTP request");
                     }
                 }
                 catch (Exception ex)
                 {
                     Logger.Log(ex, "Exception Occurred in {0}", functionName);
-                    _errorReportingAgent.LogError(78);
+                    _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetDataFromWarrantyServer);
                 }
             }
             else
             {
-                _errorReportingAgent.LogError(77);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.WarrantyInfoWasNullFromHttpRequest);
                 Logger.Log(Logger.LogSeverity.Warning, "Could not get warranty info, serial number is null.");
             }
             LogMethodExit(functionName, true);
@@ -556,8 +556,8 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    _errorReportingAgent.LogError(59);
-                    _errorReportingAgent.LogError((Int32)(WMIQueryErrorOccurred << 16) + (Int32)queryErr);
+                    _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.USBControllerInfoWasNullFromWMI);
+                    _errorReportingAgent.LogError((WMIQueryErrorOccurred << 16) + (Int32)queryErr);
                     Logger.Log(Logger.LogSeverity.Warning, "USB Controller Info was null from WMI");
                 }
                 sysData.SysUSBController = USBControllers.ToArray();
@@ -565,7 +565,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(92);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetUSBData);
             }
             finally
             {
@@ -721,8 +721,8 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    _errorReportingAgent.LogError(57);
-                    _errorReportingAgent.LogError((Int32)(WMIQueryErrorOccurred << 16) + (Int32)queryErr);
+                    _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.SystemDriverInfoWasNullFromWMI);
+                    _errorReportingAgent.LogError((WMIQueryErrorOccurred << 16) + (Int32)queryErr);
                     Logger.Log(Logger.LogSeverity.Warning, "System Driver Info was null from WMI");
                 }
                 sysData.SysSystemDrivers = systemDrivers.ToArray();
@@ -730,7 +730,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(58);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetSystemDriverData);
             }
             finally
             {
@@ -820,8 +820,8 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    _errorReportingAgent.LogError(55);
-                    _errorReportingAgent.LogError((Int32)(WMIQueryErrorOccurred << 16) + (Int32)queryErr);
+                    _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.SoundDevicesInfoWasNullFromWMI);
+                    _errorReportingAgent.LogError((WMIQueryErrorOccurred << 16) + (Int32)queryErr);
                     Logger.Log(Logger.LogSeverity.Warning, "Sound Devices Info was null from WMI");
                 }
                 sysData.SysSoundBoard = SoundBoard.ToArray();
@@ -829,7 +829,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(56);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetSoundData);
             }
             finally
             {
@@ -869,8 +869,8 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    _errorReportingAgent.LogError(52);
-                    _errorReportingAgent.LogError((Int32)(WMIQueryErrorOccurred << 16) + (Int32)queryErr);
+                    _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ServiceInfoWasNullFromWMI);
+                    _errorReportingAgent.LogError((WMIQueryErrorOccurred << 16) + (Int32)queryErr);
                     Logger.Log(Logger.LogSeverity.Warning, "Service Info was null from WMI");
                 }
                 sysData.SysServices = Services.ToArray();
@@ -878,7 +878,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(51);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetServiceData);
             }
             finally
             {
@@ -916,8 +916,8 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    _errorReportingAgent.LogError(53);
-                    _errorReportingAgent.LogError((Int32)(WMIQueryErrorOccurred << 16) + (Int32)queryErr);
+                    _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.SerialPortInfoWasNullFromWMI);
+                    _errorReportingAgent.LogError((WMIQueryErrorOccurred << 16) + (Int32)queryErr);
                     Logger.Log(Logger.LogSeverity.Warning, "Serial Port Info was null from WMI");
                 }
                 sysData.SysSerialPorts = SerialPorts.ToArray();
@@ -925,7 +925,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(54);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetSerialData);
             }
             finally
             {
@@ -965,8 +965,8 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    _errorReportingAgent.LogError(47);
-                    _errorReportingAgent.LogError((Int32)(WMIQueryErrorOccurred << 16) + (Int32)queryErr);
+                    _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ProcessorInfoWasNullFromWMI);
+                    _errorReportingAgent.LogError((WMIQueryErrorOccurred << 16) + (Int32)queryErr);
                     Logger.Log(Logger.LogSeverity.Warning, "Processor Info was null from WMI");
                 }
                 sysData.SysProcessors = Processors.ToArray();
@@ -974,7 +974,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(48);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetProcessorData);
             }
             finally
             {
@@ -1014,8 +1014,8 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    _errorReportingAgent.LogError(49);
-                    _errorReportingAgent.LogError((Int32)(WMIQueryErrorOccurred << 16) + (Int32)queryErr);
+                    _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.SCSIInfoWasNullFromWMI);
+                    _errorReportingAgent.LogError((WMIQueryErrorOccurred << 16) + (Int32)queryErr);
                     Logger.Log(Logger.LogSeverity.Warning, "SCSI Info was null from WMI");
                 }
                 sysData.SysSCSI = SCSIS.ToArray();
@@ -1023,7 +1023,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(50);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetSCSIData);
             }
             finally
             {
@@ -1065,8 +1065,8 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    _errorReportingAgent.LogError(44);
-                    _errorReportingAgent.LogError((Int32)(WMIQueryErrorOccurred << 16) + (Int32)queryErr);
+                    _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.PointingDeviceInfoWasNullFromWMI);
+                    _errorReportingAgent.LogError((WMIQueryErrorOccurred << 16) + (Int32)queryErr);
                     Logger.Log(Logger.LogSeverity.Warning, "Pointing Device Info was null from WMI");
                 }
                 sysData.SysPointingDevices = PointingDevices.ToArray();
@@ -1074,7 +1074,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(43);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetPointingDeviceData);
             }
             finally
             {
@@ -1124,8 +1124,8 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    _errorReportingAgent.LogError(16);
-                    _errorReportingAgent.LogError((Int32)(WMIQueryErrorOccurred << 16) + (Int32)queryErr);
+                    _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.BIOSInfoWasNullFromWMI);
+                    _errorReportingAgent.LogError((WMIQueryErrorOccurred << 16) + (Int32)queryErr);
                     Logger.Log(Logger.LogSeverity.Warning, "BIOS Info was null from WMI");
                 }
                 sysData.SysBios = BIOSs.ToArray();
@@ -1133,7 +1133,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(13);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetBIOSData);
             }
             finally
             {
@@ -1180,8 +1180,8 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    _errorReportingAgent.LogError(17);
-                    _errorReportingAgent.LogError((Int32)(WMIQueryErrorOccurred << 16) + (Int32)queryErr);
+                    _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.CodecInfoWasNullFromWMI);
+                    _errorReportingAgent.LogError((WMIQueryErrorOccurred << 16) + (Int32)queryErr);
                     Logger.Log(Logger.LogSeverity.Warning, "Codec Info was null from WMI");
                 }
                 sysData.SysCodecs = CODECs.ToArray();
@@ -1189,7 +1189,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(18);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetCodecData);
             }
             finally
             {
@@ -1232,8 +1232,8 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    _errorReportingAgent.LogError(24);
-                    _errorReportingAgent.LogError((Int32)(WMIQueryErrorOccurred << 16) + (Int32)queryErr);
+                    _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.DMAInfoWasNullFromWMI);
+                    _errorReportingAgent.LogError((WMIQueryErrorOccurred << 16) + (Int32)queryErr);
                     Logger.Log(Logger.LogSeverity.Warning, "DMA Info was null from WMI");
                 }
                 sysData.SysDMA = DMAs.ToArray();
@@ -1241,7 +1241,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(23);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetDMAData);
             }
             finally
             {
@@ -1280,8 +1280,8 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    _errorReportingAgent.LogError(19);
-                    _errorReportingAgent.LogError((Int32)(WMIQueryErrorOccurred << 16) + (Int32)queryErr);
+                    _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ComputerSystemInfoWasNullFromWMI);
+                    _errorReportingAgent.LogError((WMIQueryErrorOccurred << 16) + (Int32)queryErr);
                     Logger.Log(Logger.LogSeverity.Warning, "Computer Info was null from WMI");
                 }
                 sysData.SysComputer = systemInfo.ToArray();
@@ -1289,7 +1289,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(20);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetSystemData);
             }
             finally
             {
@@ -1328,8 +1328,8 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    _errorReportingAgent.LogError(27);
-                    _errorReportingAgent.LogError((Int32)(WMIQueryErrorOccurred << 16) + (Int32)queryErr);
+                    _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.IDEInfoWasNullFromWMI);
+                    _errorReportingAgent.LogError((WMIQueryErrorOccurred << 16) + (Int32)queryErr);
                     Logger.Log(Logger.LogSeverity.Warning, "IDE Info was null from WMI");
                 }
                 sysData.SysIDE = IDEs.ToArray();
@@ -1337,7 +1337,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(28);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetIDEData);
             }
             finally
             {
@@ -1378,7 +1378,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                             {
                                 theInfo.ChassisTypes = "2";
                                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                                _errorReportingAgent.LogError(82);
+                                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetChassisType);
                             }
                             
                             
@@ -1388,8 +1388,8 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    _errorReportingAgent.LogError(25);
-                    _errorReportingAgent.LogError((Int32)(WMIQueryErrorOccurred << 16) + (Int32)queryErr);
+                    _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.SystemEnclosureInfoWasNullFromWMI);
+                    _errorReportingAgent.LogError((WMIQueryErrorOccurred << 16) + (Int32)queryErr);
                     Logger.Log(Logger.LogSeverity.Warning, "Enclosure Info was null from WMI");
                 }
                 sysData.SysEnclosure = Enclosures.ToArray();
@@ -1397,7 +1397,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(26);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetEnclosureData);
             }
             finally
             {
@@ -1440,8 +1440,8 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    _errorReportingAgent.LogError(29);
-                    _errorReportingAgent.LogError((Int32)(WMIQueryErrorOccurred << 16) + (Int32)queryErr);
+                    _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.IRQInfoWasNullFromWMI);
+                    _errorReportingAgent.LogError((WMIQueryErrorOccurred << 16) + (Int32)queryErr);
                     Logger.Log(Logger.LogSeverity.Warning, "IRQ Info was null from WMI");
                 }
                 sysData.SysIRQ = IRs.ToArray();
@@ -1449,7 +1449,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(30);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetIRQData);
             }
             finally
             {
@@ -1474,7 +1474,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(22);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetDiskData);
             }
             LogMethodExit(methodName, true);
         }
@@ -1508,8 +1508,8 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    _errorReportingAgent.LogError(31);
-                    _errorReportingAgent.LogError((Int32)(WMIQueryErrorOccurred << 16) + (Int32)queryErr);
+                    _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.KeyboardInfoWasNullFromWMI);
+                    _errorReportingAgent.LogError((WMIQueryErrorOccurred << 16) + (Int32)queryErr);
                     Logger.Log(Logger.LogSeverity.Warning, "Keyboard Info was null from WMI");
                 }
                 sysData.SysKeyboard = Keyboards.ToArray();
@@ -1517,7 +1517,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(32);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetKeyboardData);
             }
             finally
             {
@@ -1558,8 +1558,8 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    _errorReportingAgent.LogError(33);
-                    _errorReportingAgent.LogError((Int32)(WMIQueryErrorOccurred << 16) + (Int32)queryErr);
+                    _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.NetworkInfoWasNullFromWMI);
+                    _errorReportingAgent.LogError((WMIQueryErrorOccurred << 16) + (Int32)queryErr);
                     Logger.Log(Logger.LogSeverity.Warning, "NetworkAdapter Info was null from WMI");
                 }
                 sysData.SysNetwork = Networks.ToArray();
@@ -1567,7 +1567,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(34);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetNetworkAdatperData);
             }
             finally
             {
@@ -1609,8 +1609,8 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    _errorReportingAgent.LogError(35);
-                    _errorReportingAgent.LogError((Int32)(WMIQueryErrorOccurred << 16) + (Int32)queryErr);
+                    _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.OSInfoWasNullFromWMI);
+                    _errorReportingAgent.LogError((WMIQueryErrorOccurred << 16) + (Int32)queryErr);
                     Logger.Log(Logger.LogSeverity.Warning, "OS Info was null from WMI");
                 }
                 sysData.SysOperatingSystem = OSs.ToArray();
@@ -1618,7 +1618,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(36);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetOSData);
             }
             finally
             {
@@ -1658,8 +1658,8 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    _errorReportingAgent.LogError(38);
-                    _errorReportingAgent.LogError((Int32)(WMIQueryErrorOccurred << 16) + (Int32)queryErr);
+                    _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.OpticalDeviceInfoWasNullFromWMI);
+                    _errorReportingAgent.LogError((WMIQueryErrorOccurred << 16) + (Int32)queryErr);
                     Logger.Log(Logger.LogSeverity.Warning, "OpticalDevice Info was null from WMI");
                 }
                 sysData.SysOpticalDrive = OpticalDrives.ToArray();
@@ -1667,7 +1667,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(37);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetOpticalDeviceData);
             }
             finally
             {
@@ -1719,8 +1719,8 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    _errorReportingAgent.LogError(40);
-                    _errorReportingAgent.LogError((Int32)(WMIQueryErrorOccurred << 16) + (Int32)queryErr);
+                    _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.PNPInfoWasNullFromWMI);
+                    _errorReportingAgent.LogError((WMIQueryErrorOccurred << 16) + (Int32)queryErr);
                     Logger.Log(Logger.LogSeverity.Warning, "PNP Info was null from WMI");
                 }
                 sysData.SysPlugAndPlayDevices = PlugNPlays.ToArray();
@@ -1728,7 +1728,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(39);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownIGetPlugAndPlayDeviceDataa);
             }
             finally
             {
@@ -1766,8 +1766,8 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 }
                 else
                 {
-                    _errorReportingAgent.LogError(41);
-                    _errorReportingAgent.LogError((Int32)(WMIQueryErrorOccurred << 16) + (Int32)queryErr);
+                    _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ParallelPortInfoWasNullFromWMI);
+                    _errorReportingAgent.LogError((WMIQueryErrorOccurred << 16) + (Int32)queryErr);
                     Logger.Log(Logger.LogSeverity.Warning, "Parallel Port Info was null from WMI");
                 }
                 sysData.SysParallelPorts = ParallelPorts.ToArray();
@@ -1775,7 +1775,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(42);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetParallelPortData);
             }
             finally
             {
@@ -1821,7 +1821,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(69);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInReportStartupApps);
             }
             LogMethodExit(methodName, false);
         }
@@ -1848,7 +1848,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(6);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetStartupPrograms);
             }
             LogMethodExit(methodName, false);
             return jsonString;
@@ -1884,21 +1884,21 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                         catch (Exception ex)
                         {
                             Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                            _errorReportingAgent.LogError(72);
+                            _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThownInGetStartupProgramsFromWMIForEachLoop);
                         }
                     }
                 }
                 else
                 {
-                    _errorReportingAgent.LogError(71);
-                    _errorReportingAgent.LogError((Int32)(WMIQueryErrorOccurred << 16) + (Int32)queryErr);
+                    _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.StartupAppInfoWasNullFromWMI);
+                    _errorReportingAgent.LogError((WMIQueryErrorOccurred << 16) + (Int32)queryErr);
                     Logger.Log(Logger.LogSeverity.Warning, "Startup Apps Info was null from WMI");
                 }
             }
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(70);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThownInGetStartupProgramsFromWMI);
             }
             finally
             {
@@ -1955,7 +1955,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(7);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetStartupProgramsFromLocalMachine);
             }
             finally
             {
@@ -2012,7 +2012,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                 catch (Exception ex)
                 {
                     Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                    _errorReportingAgent.LogError(14);
+                    _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetStartupProgramsFromCurrentUser);
                 }
                 finally
                 {
@@ -2106,7 +2106,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             catch (Exception ex)
             {
                 Logger.Log(ex, "Exception Occurred in {0}", methodName);
-                _errorReportingAgent.LogError(73);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetLocation);
             }
             return defval;
         }
@@ -2119,9 +2119,9 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
         /// </summary>
         private String GetCommand(String keyval)
         {
-            String defVal = "GetCommand";
-            LogMethodEntry(defVal);
-            String defval = keyval;
+            String methodName = "GetCommand";
+            LogMethodEntry(methodName);
+            String returnValue = keyval;
             try
             {
                 // Null input throws here, and the catch returns the input, null, unchanged. Input
@@ -2142,37 +2142,37 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
                         done = (parts[i].IndexOf(".exe", StringComparison.OrdinalIgnoreCase) >= 0 || i == (parts.Length - 1));
                         i++;
                     } while (!done);
-                    defval = Path.GetFileName(text.ToString().TrimEnd());
+                    returnValue = Path.GetFileName(text.ToString().TrimEnd());
                     // This is reached only when ".exe" was found before the last part. The
                     // remaining parts are re-added with single spaces, so repeated spaces in the
                     // original become single spaces.
                     if (i < parts.Length)
                     {
-                        text = new StringBuilder(defval);
+                        text = new StringBuilder(returnValue);
                         do
                         {
                             text.Append(" ");
                             text.Append(parts[i++]);
                             done = (i == parts.Length);
                         } while (!done);
-                        defval = text.ToString();
+                        returnValue = text.ToString();
                     }
                 }
                 else
                 {
                     // Path.GetFileName throws on characters that are invalid in paths. The catch
                     // then returns the original text.
-                    defval = Path.GetFileName(keyval);
+                    returnValue = Path.GetFileName(keyval);
                 }
             }
             catch (Exception ex)
             {
-                defval = keyval;
-                Logger.Log(ex, "Exception Occurred in {0}", defVal);
-                _errorReportingAgent.LogError(15);
+                returnValue = keyval;
+                Logger.Log(ex, "Exception Occurred in {0}", methodName);
+                _errorReportingAgent.LogError((int)SysInfoConstants.ErrorCodes.ExceptionThrownInGetCommand);
             }
-            LogMethodExit(defVal);
-            return defval;
+            LogMethodExit(methodName);
+            return returnValue;
         }
 
         /// <summary>
