@@ -1198,7 +1198,7 @@ namespace Evritra.Modern.Plugins.BelreNia.Modules.SysInfoModule
             /// <summary>
             /// Same case as code 8, raised in RemoveBlueScreensAfter instead of GetBlueScreenCount.
             /// Every member has an explicit number that goes into the activity log, so never
-            /// renumber, reorder or reuse a value. Add new codes after 91.
+            /// renumber, reorder or reuse a value. Add new codes after the last one.
             /// </summary>
             BlueScreenOccuranceDatesWasNullInRemoveBlueScreensAfter = 9,
 
